@@ -127,7 +127,7 @@ public class Game {
 	static GameObject ToyPrefab<T>() where T : Toy, new() {
 		var toy = new GameObject(typeof(T).Name, true);
 		toy.AddComponent<Rigidbody2D>();
-		toy.AddComponent<Collider2D>();
+		toy.AddComponent<Collider2D>().radius = 1.5f;
 		toy.AddComponent<SpriteRenderer>().sprite = new Sprite { name = typeof(T).Name };
 		toy.AddComponent<AudioSource>();
 		toy.AddComponent<Animation>();
@@ -165,11 +165,21 @@ public class Game {
 
 	/// <summary>Carries out one command, runs a frame and returns the screen line (or the help).</summary>
 	public string Run(string line) {
-		var words = line.Trim().Split(' ', 3);
+		try {
+			if (!Do(line.Trim().Split(' ', 3))) return Help;
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is NullReferenceException || e is InvalidCastException) {
+			return Help;
+		}
+		EngineStandIn.Frame();
+		return Status();
+	}
+
+	bool Do(string[] words) {
 		switch (words[0]) {
 			case "click":
 				var target = words.Length > 1 ? words[1].Split('.') : new string[0];
-				if (target.Length != 2 || !scripts.TryGetValue(target[0], out var script) || script.GetType().GetMethod(target[1]) == null) return Help;
+				if (target.Length != 2 || !scripts.TryGetValue(target[0], out var script) || script.GetType().GetMethod(target[1]) == null) return false;
 				var method = script.GetType().GetMethod(target[1]);
 				script.gameObject.SetActive(true);
 				method.Invoke(script, method.GetParameters().Select(p => Convert.ChangeType(words.Length > 2 ? words[2] : "", p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
@@ -203,10 +213,9 @@ public class Game {
 				Debug.Log("Facebook SDK implementation: " + FacebookSdk.Implementation?.GetType().Name);
 				break;
 			default:
-				return Help;
+				return false;
 		}
-		EngineStandIn.Frame();
-		return Status();
+		return true;
 	}
 
 	void Touch(GameObject go) {
