@@ -15,7 +15,6 @@ namespace UnityEngine {
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString() { return string.Format("({0:0.00}, {1:0.00})", x, y); }
 	}
 
 	public struct Vector3 {
@@ -33,7 +32,6 @@ namespace UnityEngine {
 			return distance <= maxDistanceDelta ? target : current + (Vector3)(way / distance * maxDistanceDelta);
 		}
 
-		public override string ToString() { return string.Format("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z); }
 	}
 
 	/// <summary>A rotation kept as its Euler angles, which is all the scripts use.</summary>
