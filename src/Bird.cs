@@ -6,7 +6,7 @@ public class Bird : Toy {
 	{
 		base.ToyTapped ();
 
-		float temp = UnityEngine.Random.Range(1, 2);
+		float temp = UnityEngine.Random.Range(1f, 2f);
 
 		Invoke("SlowDown", temp);
 	}

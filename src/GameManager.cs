@@ -66,6 +66,7 @@ public class GameManager : MonoBehaviour {
 	private int points;							//Current score
 	private bool isRecord;
 	private bool endOfTimeplayed;                   //Flag that inicates, that end of time sound is already played
+	private int lastTapFrame = -1;					//Frame whose touches were already handled
 
 	public bool canClick = true;					//Flag, that indiacates that player can press on the toy icon
 
@@ -177,7 +178,9 @@ public class GameManager : MonoBehaviour {
 	private void FixedUpdate() {
 		//Tap check
 		int tapCount = Input.touchCount;
-		if(tapCount > 0) {
+		// Fixed steps can run more than once a frame, so each frame's touches are handled once.
+		if(tapCount > 0 && lastTapFrame != Time.frameCount) {
+			lastTapFrame = Time.frameCount;
 			for(int i = 0; i < tapCount; i++) {
 				Touch touch = Input.GetTouch(i);
 				if(touch.phase == TouchPhase.Began) {
@@ -334,9 +337,8 @@ public class GameManager : MonoBehaviour {
 		float timeRemaining = timeOfAnimation;
 		while (timeRemaining > 0) {
 			timeRemaining -= Time.deltaTime;
-			// Eases from 'from' to 'to'; SmoothStep takes the raw seconds left, so it assumes an
-			// animation time of at most 1 s.
-			scrollRect.transform.localPosition = new Vector3(Mathf.Lerp (to.x, from.x,  Mathf.SmoothStep(0, 1, timeRemaining)), 0, 0);
+			// Eases from 'from' to 'to' over the share of the animation time still left.
+			scrollRect.transform.localPosition = new Vector3(Mathf.Lerp (to.x, from.x,  Mathf.SmoothStep(0, 1, timeRemaining / timeOfAnimation)), 0, 0);
 			yield return null;
 		}
 	}

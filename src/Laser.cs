@@ -56,14 +56,13 @@ public class Laser : Toy {
 
 	private void Teleport() {
 		_renderer.enabled = false;
-		// The new spot lies within a few units of the centre.
-		transform.position = new Vector3(Random.Range(-maxVelocity, maxVelocity),
-		                                 Random.Range(-maxVelocity, maxVelocity),
+		// The new spot lies anywhere within the bounds the toy moves in.
+		transform.position = new Vector3(Random.Range(xMin, xMax),
+		                                 Random.Range(yMin, yMax),
 		                                 0);
 		CancelInvoke ("Show");
-		// With whole numbers Random.Range(1, 2) always gives 1, so the toy reappears after one
-		// second.
-		Invoke ("Show", Random.Range(1, 2));
+		// The toy reappears after one to two seconds.
+		Invoke ("Show", Random.Range(1f, 2f));
 	}
 
 	private void Show () {

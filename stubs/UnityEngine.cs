@@ -185,6 +185,7 @@ namespace UnityEngine {
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float timeScale = 1;
+		public static float fixedDeltaTime = 0.02f;
 	}
 
 	/// <summary>The engine's part that only the stand-in has: the scene, its frames and its messages.</summary>
@@ -194,12 +195,13 @@ namespace UnityEngine {
 		internal static List<Pending> invokes = new List<Pending>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<Object> destroys = new List<Object>();
+		static float fixedTime;
 		static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		/// <summary>Empties the scene and resets the engine's state (for tests).</summary>
 		public static void Reset() {
 			scene.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear();
-			Time.time = 0; Time.frameCount = 0; Time.timeScale = 1;
+			Time.time = 0; Time.frameCount = 0; Time.timeScale = 1; fixedTime = 0;
 			Physics2D.gravity = new Vector2(0, -9.81f);
 			Input.touches.Clear(); Input.nextTouches.Clear();
 		}
@@ -217,7 +219,9 @@ namespace UnityEngine {
 					Call(script, "Start");
 				}
 			}
-			foreach (var script in Running()) Call(script, "FixedUpdate");
+			// Fixed steps of Time.fixedDeltaTime catch up with the frame, so a frame may run none or several.
+			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
+				foreach (var script in Running()) Call(script, "FixedUpdate");
 			foreach (var body in scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
 				if (!body.isKinematic) body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
 			foreach (var script in Running()) Call(script, "Update");

@@ -102,6 +102,8 @@ public class JobTests {
 		Assert.Contains("clock=0:18", game.Status());
 		Assert.Contains("score=250 best=250", game.Run("piece"));
 		Assert.Equal("setPoints", game.gm.HUDgo.GetComponent<Animation>().clip);
+		game.Run("piece");
+		Assert.Contains("score=750 best=750 end-panel=hidden pieces=0", game.Run("piece"));
 		game.Run("wait 9");
 		Assert.Equal(0, game.gm.clockTicToc.volume);
 		game.Run("wait 4");

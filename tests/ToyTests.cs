@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 using static JobTests;
@@ -45,7 +46,7 @@ public class ToyTests {
 		game.Run("wait 0.5");
 		game.Run("tap");
 		Assert.Equal(1, SpeedRatio(game, toy, "wait 0.9"), 3);
-		Assert.Equal(0.5f, SpeedRatio(game, toy, "wait 0.2"), 3);
+		Assert.Equal(0.5f, SpeedRatio(game, toy, "wait 1.2"), 3);
 	}
 
 	[Fact]
@@ -79,10 +80,14 @@ public class ToyTests {
 		game.Run("wait 2");
 		Assert.Equal(Vector2.zero, toy.GetComponent<Rigidbody2D>().velocity);
 		Assert.NotEqual(Vector3.zero, toy.transform.position);
-		game.Run("tap");
-		Assert.InRange(((Vector2)toy.transform.position).magnitude, 0, 1.5f);
-		Assert.False(toy.GetComponent<SpriteRenderer>().enabled);
-		game.Run("wait 1.1");
-		Assert.True(toy.GetComponent<SpriteRenderer>().enabled);
+		// Teleports land anywhere within the walls' bounds, so one of three lands more than a unit out.
+		float farthest = 0;
+		foreach (var before in new[] { "wait 0", "wait 0.5", "wait 2.1" }) {
+			game.Run(before);
+			Assert.Equal(before != "wait 0.5", toy.GetComponent<SpriteRenderer>().enabled);
+			game.Run("tap");
+			farthest = Math.Max(farthest, Math.Max(Math.Abs(toy.transform.position.x), Math.Abs(toy.transform.position.y)));
+		}
+		Assert.InRange(farthest, 1, 12.5f);
 	}
 }
