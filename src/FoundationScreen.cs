@@ -27,20 +27,18 @@ public class FoundationScreen : MonoBehaviour
 
 	public void OpenPaypal()
 	{
-		string s = string.Empty;
-		
 		// The item name below is already URL-encoded and is appended as is.
-		string r = "help@kitty-shelter.example";
+		string business = "help@kitty-shelter.example";
 		
-		string i = "Pomoc%20dla%20kotow";
+		string itemName = "Pomoc%20dla%20kotow";
 		
-		string cur = "PL";
+		string country = "PL";
 		
-		string aa = "PLN";
+		string currency = "PLN";
 		
-		s = s + "https://www.paypal.com/cgi-bin/webscr?cmd=_donations&business=" + r + "&lc=" + cur + "&item_name=" + i + "&currency_code=" + aa + "&bn=PP%2dDonationsBF";
+		string url = "https://www.paypal.com/cgi-bin/webscr?cmd=_donations&business=" + business + "&lc=" + country + "&item_name=" + itemName + "&currency_code=" + currency + "&bn=PP%2dDonationsBF";
 		
-		Application.OpenURL(s);
+		Application.OpenURL(url);
 	}
 
 	public void OpenEngPage()
