@@ -6,9 +6,7 @@ public class Bird : Toy {
 	{
 		base.ToyTapped ();
 
-		float temp = UnityEngine.Random.Range(1f, 2f);
-
-		Invoke("SlowDown", temp);
+		Invoke("SlowDown", UnityEngine.Random.Range(1f, 2f));
 	}
 
 	void SlowDown()

@@ -399,16 +399,14 @@ public class GameManager : MonoBehaviour {
 		// Example: 130 s gives "2:10"; fractions of a second are dropped.
 		var minutes = Mathf.FloorToInt(time / 60F);
 		var seconds = Mathf.FloorToInt(time - minutes * 60);
-		string formatted = string.Format("{0:0}:{1:00}", minutes, seconds);
-		return formatted;
+		return string.Format("{0:0}:{1:00}", minutes, seconds);
 	}
 
 	public static string GetTimeStringWithHours(float time) {
 		// Example: 5430 s gives "1h 30min"; seconds are dropped.
 		var h = Mathf.FloorToInt(time / 3600F);
 		var m = Mathf.FloorToInt((time - h * 3600)/60F);
-		string formatted = string.Format("{0:0}h {1:00}min", h, m);
-		return formatted;
+		return string.Format("{0:0}h {1:00}min", h, m);
 	}
 
 	public float GetSpeed() {
