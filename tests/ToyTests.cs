@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static JobTests;
+using static GameTests;
 
-// Job 7: each toy's own behaviour, in a round started from the menu.
+// Each toy's own behaviour, in a round started from the menu.
 public class ToyTests {
 	// The toy's speed after the command over its speed before it.
 	static float SpeedRatio(Game game, Toy toy, string command) {

@@ -10,8 +10,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/JOBS.md, each through the scene that the start program builds.
-public class JobTests {
+// What a player does, each through the scene that the start program builds.
+public class GameTests {
 	internal static Game Start() {
 		PlayerPrefs.DeleteAll();
 		Wall.canMove = false;
